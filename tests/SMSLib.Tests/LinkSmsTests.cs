@@ -16,7 +16,7 @@ namespace SMSLib.Tests
 
         static LinkSmsTests()
         {
-            // Mono的设置提供程序按入口程序集找.config，在测试宿主中读不到测试的App.config，读过后connectionStrings也会读不到；
+            // Mono的设置提供程序按入口程序集找.config，测试宿主中没有入口程序集，读不到测试的App.config；
             // 这里不经提供程序，把App.config中的网关地址直接放进设置
             ClientSettingsSection section = (ClientSettingsSection)ConfigurationManager.GetSection("applicationSettings/SMSLib.Properties.Settings");
             string url = section.Settings.Get("SMSLib_com_belvira_www_NoteService").Value.ValueXml.InnerText;
