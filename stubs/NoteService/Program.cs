@@ -41,7 +41,7 @@ namespace NoteServiceStub
                 request.Load(context.Request.InputStream);
                 XmlNode call = request.SelectSingleNode("//*[local-name()='Body']/*");
 
-                string result = Answer(call.LocalName, call, credit, replies);
+                string result = Answer(call, credit, replies);
 
                 byte[] body = Encoding.UTF8.GetBytes(string.Format(
                     "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>" +
@@ -62,8 +62,9 @@ namespace NoteServiceStub
             return node == null ? string.Empty : node.InnerText;
         }
 
-        private static string Answer(string method, XmlNode call, int credit, string replies)
+        private static string Answer(XmlNode call, int credit, string replies)
         {
+            string method = call.LocalName;
             string name = Arg(call, "name");
             string pwd = Arg(call, "pwd");
             Account account;
