@@ -186,6 +186,7 @@ namespace SMSLib
 
                 if (mobileList.Count > 0)
                 {
+                    returnFlag = true; //有号码未能发送，整个发送不算成功
                     SmsSendLog failLog = SmsSendLog.NewSmsSendLog();
                     failLog.AddNewLog(account, mobileList, sendContent, 0, false,
                         string.Format("发送中出现错误,部分号码未能发送,最后错误:{0}", this._lastErrorMesg));

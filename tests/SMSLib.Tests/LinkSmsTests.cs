@@ -132,7 +132,7 @@ namespace SMSLib.Tests
             ISms sms = new LinkSms();
             SmsAccount account = Registered();
 
-            Assert.True(sms.Send(account, "13800000001,12345,13800000002", "一条普通的短信", DateTime.MaxValue));
+            Assert.False(sms.Send(account, "13800000001,12345,13800000002", "一条普通的短信", DateTime.MaxValue));
             Assert.Equal(1, Rows(account, "SmsSendLog", "NOT IsSuccess AND Mobiles = @p0 AND Message = @p1", "12345", "手机号码【12345】不正确！"));
             Assert.Equal(1, Rows(account, "SmsSendLog", "NOT IsSuccess AND Mobiles = @p0 AND Message LIKE @p1", "12345", "发送中出现错误,部分号码未能发送%"));
             Assert.Equal(98, sms.SelSum(account));
