@@ -317,17 +317,17 @@ namespace SMSLib
                 //修改包含||的手机号错误
                 msg = msg.Replace("||","|");
 
-                string[] array = msg.Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                string[] messages = msg.Split("|".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
                 int count = 0;
-                for (int i = 0; i < array.Length; i++)
+                for (int i = 0; i < messages.Length; i++)
                 {
-                    if (array[i].Trim() != "")
+                    if (messages[i].Trim() != "")
                     {
-                        string[] array2 = array[i].Split("#".ToCharArray());
-                        if (array2.Length > 3)
+                        string[] fields = messages[i].Split("#".ToCharArray());
+                        if (fields.Length > 3)
                         {
                             SmsReceive sr = SmsReceive.NewSmsReceive();
-                            sr.AddNewLog(account, array2[0], array2[1], array2[2], array2[3]);
+                            sr.AddNewLog(account, fields[0], fields[1], fields[2], fields[3]);
                             count++;
                         }
                     }
