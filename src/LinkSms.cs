@@ -104,9 +104,9 @@ namespace SMSLib
                 }
 
                 //手机号码列表
-                string[] mobilerS = mobiles.Replace(';', ',').Replace('，', ',').Split(",".ToCharArray());
-                List<string> mobileList = new List<string>(mobilerS.Length);
-                foreach (string v in mobilerS)
+                string[] mobileArray = mobiles.Replace(';', ',').Replace('，', ',').Split(",".ToCharArray());
+                List<string> mobileList = new List<string>(mobileArray.Length);
+                foreach (string v in mobileArray)
                 {
                     mobileList.Add(v);
                 }
@@ -148,7 +148,7 @@ namespace SMSLib
 
                 int countSend = 0;
 
-                foreach (string mobile in mobilerS)
+                foreach (string mobile in mobileArray)
                 {
                     //每个号码尝试5次后发送,以免偶然的网络错误
                     int reTryCount = 5;
