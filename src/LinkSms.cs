@@ -129,7 +129,7 @@ namespace SMSLib
                 string content = sendContent.Trim();
                 if (content.Length <= 3)
                 {
-                    _lastErrorMesg = string.Format("发送的短信内容小于3个字,不能发送!");
+                    _lastErrorMesg = "发送的短信内容小于3个字,不能发送!";
 
                     SmsSendLog failLog = SmsSendLog.NewSmsSendLog();
                     failLog.AddNewLog(account, mobileList, sendContent, 0, false, _lastErrorMesg);
